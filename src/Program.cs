@@ -104,11 +104,15 @@ namespace Lab09
 
         private void delBtn_Click(object sender, EventArgs e)
         {
-            // Walks the selected indices from last to first, so removing an entry never shifts the
+            // Clears the selection once first, so the preview is reset with nothing selected, then walks
+            // the copied indices from last to first, so removing an entry never shifts the
             // position of a selected entry still to be removed.
-            for(int i = listBox.SelectedIndices.Count-1; i >= 0; i--)
+            int[] selected = new int[listBox.SelectedIndices.Count];
+            listBox.SelectedIndices.CopyTo(selected, 0);
+            listBox.ClearSelected();
+            for(int i = selected.Length-1; i >= 0; i--)
             {
-                listBox.Items.RemoveAt(listBox.SelectedIndices[i]);
+                listBox.Items.RemoveAt(selected[i]);
             }
         }
     }
