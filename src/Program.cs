@@ -91,8 +91,7 @@ namespace Lab09
             dlg.Multiselect = true;
             dlg.Filter = "Images|*.jpg;*.jpeg;*.png;*.gif;*.bmp|All Files (*.*)|*.*";
 
-            DialogResult res = dlg.ShowDialog();
-            if (res == DialogResult.OK)
+            if (dlg.ShowDialog() == DialogResult.OK)
             {
                 foreach (string fileName in dlg.FileNames)
                 {
